@@ -68,8 +68,14 @@ public abstract class GameTest : IDisposable
     protected string CountOf(string letter)
     {
         string[] lines = Screen();
-        int i = Array.IndexOf(lines, "letter: " + letter);
-        return lines[i + 1];
+        for (int i = 0; i + 1 < lines.Length; i++)
+        {
+            if (lines[i] == "letter: " + letter && lines[i + 1].StartsWith("count: "))
+            {
+                return lines[i + 1];
+            }
+        }
+        return null;
     }
 
     /// <summary>A player who solved level 1 of pack 1 with both stars; the game opens on the menu.</summary>
