@@ -160,8 +160,6 @@ public class GameController : MonoBehaviour, Purchaser.PurchaserListener
         if (Input.GetKeyDown (KeyCode.Escape)) {
             if (pauseDialog.IsShown ()) {
                 pauseDialog.Close ();
-            } else if (purchaseDialog.IsShown ()) {
-                purchaseDialog.Close ();
             } else {
                 OnPauseClicked ();
             }
