@@ -67,7 +67,8 @@ public class GameController : MonoBehaviour, Purchaser.PurchaserListener
         levelItemsPanel.SetGameController (this);
         levelItemsPanel.SetItemsVisible (capacities);
 
-        // Letters opened by hints stay in their glasses until the level is solved
+        // Letters opened by hints stay in their glasses until the level is solved; a glass opened
+        // to its end was solved by them
         for (int i = 0; i < count; i++) {
             string opened = RestoreHintedLetters (i);
             glasses [i].SetHintedLetters (opened.Length);
@@ -80,6 +81,9 @@ public class GameController : MonoBehaviour, Purchaser.PurchaserListener
             }
         }
         SwitchToItem (0, false);
+        if (System.Array.IndexOf (solved, false) < 0) {
+            StartCoroutine (FinishLevel ());
+        }
 
         InvalidateCoinsCount ();
         purchaseDialog.SetPurchaserListener (this);
