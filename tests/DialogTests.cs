@@ -5,19 +5,6 @@ using Xunit;
 /// <summary>The unlock, stars shop, settings and rate dialogs.</summary>
 public class DialogTests : GameTest
 {
-    private void FinishedFirstPack(bool rated = true)
-    {
-        SolvedFirstLevel();
-        PlayerStats.SetLevelSolved(1, 2, true);
-        PlayerStats.SetStarsCount(1, 2, 3);
-        PlayerStats.SetTotalStarsCount(5);
-        PlayerStats.SetExperience(2);
-        if (rated)
-        {
-            PlayerPrefs.SetInt("rate_dialog_shown", 1);
-        }
-    }
-
     private static T Find<T>() where T : Component
     {
         return Engine.Roots().Select(root => root.GetComponentInChildren<T>()).First(found => found != null);

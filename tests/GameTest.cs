@@ -87,4 +87,18 @@ public abstract class GameTest : IDisposable
         PlayerStats.SetExperience(1);
         PlayerPrefs.SetInt("STARS_UPDATE_FOR_OLD_USERS", 1);
     }
+
+    /// <summary>Both levels of pack 1 solved (5 stars): pack 2 is reached and still locked.</summary>
+    protected void FinishedFirstPack(bool rated = true)
+    {
+        SolvedFirstLevel();
+        PlayerStats.SetLevelSolved(1, 2, true);
+        PlayerStats.SetStarsCount(1, 2, 3);
+        PlayerStats.SetTotalStarsCount(5);
+        PlayerStats.SetExperience(2);
+        if (rated)
+        {
+            PlayerPrefs.SetInt("rate_dialog_shown", 1);
+        }
+    }
 }

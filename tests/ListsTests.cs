@@ -5,19 +5,10 @@ using Xunit;
 /// <summary>The packs list and the levels list.</summary>
 public class ListsTests : GameTest
 {
-    private void FinishedFirstPack()
-    {
-        SolvedFirstLevel();
-        PlayerStats.SetLevelSolved(1, 2, true);
-        PlayerStats.SetStarsCount(1, 2, 3);
-        PlayerStats.SetExperience(2);
-    }
-
     [Fact]
     public void PacksListShowsTitlesLocksAndEarnedStars()
     {
         FinishedFirstPack();
-        PlayerPrefs.SetInt("rate_dialog_shown", 1);
         host.Start(null);
         host.Tap("start");
         string[] packs = Screen();
