@@ -41,7 +41,6 @@ public class GameController : MonoBehaviour, Purchaser.PurchaserListener
     private bool levelEnding;
 
     private Dictionary dictionary = new Dictionary ();
-    private bool dictionaryLoaded;
 
     void Start () {
         levelInfo = PacksLoader.GetLevelInfo (packId, levelNumber);
@@ -156,9 +155,8 @@ public class GameController : MonoBehaviour, Purchaser.PurchaserListener
 
     void Update () {
         // The dictionary is read asynchronously, LoadWordsList is polled until the text is there
-        if (!dictionaryLoaded && dictionary.LoadWordsList ()) {
+        if (!dictionary.IsLoaded () && dictionary.LoadWordsList ()) {
             dictionary.LoadDictionaryFromWordsList ();
-            dictionaryLoaded = true;
         }
 
         if (Input.GetKeyDown (KeyCode.Escape)) {
@@ -270,14 +268,9 @@ public class GameController : MonoBehaviour, Purchaser.PurchaserListener
         if (IsInputDisabled () || solved [current] || opened.Length >= word.Length) {
             return;
         }
-        int coins = PlayerStats.GetCoins ();
-        if (coins < HINT_PRICE) {
-            purchaseDialog.Show ();
+        if (!Pay (HINT_PRICE)) {
             return;
         }
-        PlayerStats.SetCoins (coins - HINT_PRICE);
-        InvalidateCoinsCount ();
-
         ReturnTypedLetters (current);
         string letter = word.Substring (opened.Length, 1);
         PlayerStats.SetOpenedLetters (packId, levelNumber, current, opened + letter);
@@ -292,14 +285,9 @@ public class GameController : MonoBehaviour, Purchaser.PurchaserListener
 
     public void OnMoreLettersClicked () {
         MusicPlayer.Instance.PlayButtonClick ();
-        int coins = PlayerStats.GetCoins ();
-        if (coins < MORE_LETTERS_PRICE) {
-            purchaseDialog.Show ();
+        if (!Pay (MORE_LETTERS_PRICE)) {
             return;
         }
-        PlayerStats.SetCoins (coins - MORE_LETTERS_PRICE);
-        InvalidateCoinsCount ();
-
         foreach (BottleLetter bottle in bottlesPanel.bottleLetters) {
             if (bottle.gameObject.activeSelf) {
                 bottle.SetCountNoInvalidate (bottle.GetCount () + 1);
@@ -308,6 +296,18 @@ public class GameController : MonoBehaviour, Purchaser.PurchaserListener
             }
         }
         PlayerStats.SetAddedLetters (packId, levelNumber, PlayerStats.GetAddedLetters (packId, levelNumber) + 1);
+    }
+
+    // Takes the price in coins; with too few the coin shop opens instead
+    private bool Pay (int price) {
+        int coins = PlayerStats.GetCoins ();
+        if (coins < price) {
+            purchaseDialog.Show ();
+            return false;
+        }
+        PlayerStats.SetCoins (coins - price);
+        InvalidateCoinsCount ();
+        return true;
     }
 
     IEnumerator FinishLevel () {
