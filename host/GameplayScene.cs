@@ -74,6 +74,7 @@ public static class GameplayScene
         pause.gameController = game;
         SceneKit.Press("resume", pause.gameObject, pause.OnResume, "resume");
         SceneKit.Press("menu", pause.gameObject, pause.OnMenu, "menu");
+        SceneKit.Press("close", pause.gameObject, pause.OnClosePressed, "close");
         game.pauseDialog = pause;
         game.purchaseDialog = SceneKit.CoinShop(root, purchaser);
     }

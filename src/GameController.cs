@@ -79,7 +79,10 @@ public class GameController : MonoBehaviour, Purchaser.PurchaserListener
                 levelItemsPanel.SetSolved (i, true);
             }
         }
-        SwitchToItem (0, false);
+        // A level opened again starts on its first unsolved glass
+        int first = System.Math.Max (System.Array.IndexOf (solved, false), 0);
+        SwitchToItem (first, false);
+        levelItemsPanel.SetSelected (first);
         if (System.Array.IndexOf (solved, false) < 0) {
             StartCoroutine (FinishLevel ());
         }
@@ -160,7 +163,9 @@ public class GameController : MonoBehaviour, Purchaser.PurchaserListener
         }
 
         if (Input.GetKeyDown (KeyCode.Escape)) {
-            if (pauseDialog.IsShown ()) {
+            if (purchaseDialog.IsShown ()) {
+                purchaseDialog.Close ();
+            } else if (pauseDialog.IsShown ()) {
                 pauseDialog.Close ();
             } else {
                 OnPauseClicked ();
@@ -285,7 +290,7 @@ public class GameController : MonoBehaviour, Purchaser.PurchaserListener
 
     public void OnMoreLettersClicked () {
         MusicPlayer.Instance.PlayButtonClick ();
-        if (!Pay (MORE_LETTERS_PRICE)) {
+        if (levelEnding || !Pay (MORE_LETTERS_PRICE)) {
             return;
         }
         foreach (BottleLetter bottle in bottlesPanel.bottleLetters) {
@@ -339,6 +344,10 @@ public class GameController : MonoBehaviour, Purchaser.PurchaserListener
 
     public void OnPauseClicked () {
         MusicPlayer.Instance.PlayButtonClick ();
+        // The level's progress is saved at its end, which leaving now would cut short
+        if (levelEnding) {
+            return;
+        }
         pauseDialog.Show ();
     }
 

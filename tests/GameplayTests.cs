@@ -98,6 +98,11 @@ public class GameplayTests : GameTest
         Assert.Contains("[mark] <glass_solved>", Screen());
         Assert.DoesNotContain("markStar <star>", Screen());
         Assert.Equal(5, PlayerStats.GetCoins());
+
+        // Opened again, the level starts on its unsolved glass
+        host.Start(null);
+        Pour("s");
+        Assert.Equal("count: 0", CountOf("s"));
     }
 
     [Fact]
@@ -119,7 +124,9 @@ public class GameplayTests : GameTest
         host.Tap("hint");
         Assert.Contains("title: Shop", Screen());
         Assert.Equal("", PlayerStats.GetOpenedLetters(1, 1, 0));
-        host.Tap("close");
+        host.Back();
+        Assert.DoesNotContain("title: Shop", Screen());
+        Assert.DoesNotContain("[resume]", Screen());
         host.Tap("moreLetters");
         Assert.Contains("title: Shop", Screen());
         Assert.Equal("count: 1", CountOf("t"));
@@ -133,6 +140,10 @@ public class GameplayTests : GameTest
         Pour("tea");
         host.Wait(1);
         Pour("sea");
+        // While the level ends, the pause dialog stays shut and more letters cost nothing
+        host.Tap("pause");
+        Assert.DoesNotContain("[resume]", Screen());
+        Assert.True(host.Tap("moreLetters"));
         host.Wait(3);
         Assert.Equal("scene: levels", Screen()[0]);
         Assert.Equal("victory", LastSound());
@@ -189,6 +200,9 @@ public class GameplayTests : GameTest
         Assert.DoesNotContain("[resume]", Screen());
         host.Tap("pause");
         host.Tap("resume");
+        Assert.DoesNotContain("[resume]", Screen());
+        host.Tap("pause");
+        host.Tap("close");
         Assert.DoesNotContain("[resume]", Screen());
         host.Tap("pause");
         host.Tap("menu");
