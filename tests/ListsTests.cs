@@ -15,6 +15,8 @@ public class ListsTests : GameTest
         Assert.Equal("scene: packs", packs[0]);
         Assert.Contains("header: Beginner", packs);
         Assert.Contains("header: Adept", packs);
+        Assert.Equal(7, packs.Count(line => line.StartsWith("packTitle: ")));
+        Assert.DoesNotContain("packTitle: ", packs);
         string list = string.Join("\n", packs);
         Assert.Contains("packTitle: Seeds\nstarsToUnlockIcon <star_bronze>\n[play] <play>\npackStars <three_stars>\ncompleted: 5 / 5", list);
         Assert.Contains("packTitle: Sprouts\nstarsToUnlock: 3\nstarsToUnlockIcon <star_bronze>\n[play] <lock>\ncompleted: 2 levels", list);

@@ -36,9 +36,9 @@ public class LoaderTests : GameTest
         PlayerStats.SetLanguage(language);
         PacksLoader.Reset();
         List<PackInfo> packs = PacksLoader.GetPackInfoList();
-        Assert.Equal(new[] { 1, 2, 3 }, packs.Select(p => p.id));
+        Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7 }, packs.Select(p => p.id));
         Assert.Equal(firstPack, PacksLoader.GetPackFromId(1).name);
-        Assert.Equal(new[] { 2, 4, 0 }, packs.Select(p => p.GetNextPackExperience()));
+        Assert.Equal(new[] { 2, 4, 6, 8, 10, 12, 0 }, packs.Select(p => p.GetNextPackExperience()));
         Assert.Equal(2, PacksLoader.GetPacksTitlesList().Count);
         foreach (PackInfo pack in packs)
         {
