@@ -1,5 +1,5 @@
 // Stand-in for the Facebook SDK (Facebook.Unity): nothing is sent. Init marks the SDK initialized
-// and calls back; ActivateApp and LogPurchase are logged and counted.
+// and calls back; ActivateApp is logged and counted, LogPurchase is logged.
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -10,7 +10,7 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        public static int activateAppCount, logPurchaseCount;
+        public static int activateAppCount;
 
         public static bool IsInitialized { get; private set; }
 
@@ -22,6 +22,6 @@ namespace Facebook.Unity
 
         public static void ActivateApp() { activateAppCount++; Debug.Log("FB: app activated"); }
 
-        public static void LogPurchase(float logPurchase) { logPurchaseCount++; Debug.Log("FB: purchase " + logPurchase); }
+        public static void LogPurchase(float logPurchase) { Debug.Log("FB: purchase " + logPurchase); }
     }
 }

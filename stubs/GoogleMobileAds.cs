@@ -1,5 +1,5 @@
 // Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): no ad is fetched or drawn. A banner
-// records whether it was loaded, shown, hidden or destroyed and where it sits, and logs each step.
+// records whether it is shown or destroyed and where it sits, and logs each step.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -27,7 +27,7 @@ namespace GoogleMobileAds.Api
         /// <summary>Every banner made so far, newest last.</summary>
         public static readonly List<BannerView> created = new List<BannerView>();
 
-        public bool loaded, shown, destroyed;
+        public bool shown, destroyed;
         public AdPosition position;
 
         public BannerView(string adUnitId, AdSize adSize, AdPosition position)
@@ -36,7 +36,7 @@ namespace GoogleMobileAds.Api
             created.Add(this);
         }
 
-        public void LoadAd(AdRequest request) { loaded = true; shown = true; Debug.Log("BannerView: loaded"); }
+        public void LoadAd(AdRequest request) { shown = true; Debug.Log("BannerView: loaded"); }
 
         public void Show() { shown = true; Debug.Log("BannerView: shown"); }
 

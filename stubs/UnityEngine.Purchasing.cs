@@ -7,13 +7,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { Consumable, NonConsumable }
 
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
 
-    public enum PurchaseFailureReason { PurchasingUnavailable, PaymentDeclined, UserCancelled, Unknown }
+    public enum PurchaseFailureReason { PaymentDeclined }
 
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum InitializationFailureReason { }
 
     public static class GooglePlay { public const string Name = "GooglePlay"; }
 
@@ -21,15 +21,13 @@ namespace UnityEngine.Purchasing
 
     public static class AmazonApps { public const string Name = "AmazonApps"; }
 
-    public class IDs : IEnumerable<KeyValuePair<string, string>>
+    public class IDs : IEnumerable
     {
         private readonly Dictionary<string, string> storeIds = new Dictionary<string, string>();
 
         public void Add(string id, string store) { storeIds[store] = id; }
 
-        public IEnumerator<KeyValuePair<string, string>> GetEnumerator() { return storeIds.GetEnumerator(); }
-
-        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+        public IEnumerator GetEnumerator() { return storeIds.GetEnumerator(); }
 
         internal string Get(string store) { string id; return storeIds.TryGetValue(store, out id) ? id : null; }
     }
@@ -38,7 +36,6 @@ namespace UnityEngine.Purchasing
     {
         public string id { get; internal set; }
         public string storeSpecificId { get; internal set; }
-        public ProductType type { get; internal set; }
     }
 
     public class ProductMetadata
@@ -66,16 +63,14 @@ namespace UnityEngine.Purchasing
         public Product purchasedProduct { get; internal set; }
     }
 
-    public interface IStoreExtension { }
-
-    public interface IAppleExtensions : IStoreExtension
+    public interface IAppleExtensions
     {
         void RestoreTransactions(Action<bool> callback);
     }
 
     public interface IExtensionProvider
     {
-        T GetExtension<T>() where T : IStoreExtension;
+        T GetExtension<T>();
     }
 
     public interface IStoreController
@@ -87,7 +82,6 @@ namespace UnityEngine.Purchasing
     public interface IStoreListener
     {
         void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-        void OnInitializeFailed(InitializationFailureReason error);
         PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
         void OnPurchaseFailed(Product i, PurchaseFailureReason p);
     }
@@ -105,7 +99,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
-            ProductDefinition definition = new ProductDefinition { id = id, type = type, storeSpecificId = storeIDs.Get(GooglePlay.Name) ?? id };
+            ProductDefinition definition = new ProductDefinition { id = id, storeSpecificId = storeIDs.Get(GooglePlay.Name) ?? id };
             products.all.Add(new Product { definition = definition, metadata = new ProductMetadata() });
             return this;
         }
@@ -144,7 +138,7 @@ namespace UnityEngine.Purchasing
                 listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
             }
 
-            public T GetExtension<T>() where T : IStoreExtension { return (T)(object)this; }
+            public T GetExtension<T>() { return (T)(object)this; }
 
             public void RestoreTransactions(Action<bool> callback) { callback(true); }
         }
