@@ -80,10 +80,11 @@ public class GameController : MonoBehaviour, Purchaser.PurchaserListener
             }
         }
         // A level opened again starts on its first unsolved glass
-        int first = System.Math.Max (System.Array.IndexOf (solved, false), 0);
+        int unsolved = System.Array.IndexOf (solved, false);
+        int first = System.Math.Max (unsolved, 0);
         SwitchToItem (first, false);
         levelItemsPanel.SetSelected (first);
-        if (System.Array.IndexOf (solved, false) < 0) {
+        if (unsolved < 0) {
             StartCoroutine (FinishLevel ());
         }
 
