@@ -184,7 +184,7 @@ public class GameController : MonoBehaviour, Purchaser.PurchaserListener
 
     public void OnLetterPressed (BottleLetter bottle, string letter, Color color) {
         Glass glass = glasses [current];
-        // Glass counts only finished letters, so the ones still pouring are counted here
+        // The bottle gives a letter only while the glass has room for it
         if (IsInputDisabled () || solved [current] || glass.GetHintedLetters () + typed [current].Count >= glass.capacity) {
             return;
         }

@@ -73,9 +73,8 @@ public class Glass : MonoBehaviour
     public bool AddLetter(String letter, Color color, bool hinted)
     {
         Debug.Log("Glass AddLetter : " + letter + ", current text : " + currentText);
-        // The full check counts only committed letters, so letters still waiting in
-        // scheduledLetters can queue past capacity and overrun layers later.
-        if (currentText.Length == capacity)
+        // The full check counts the letter being poured and those waiting in scheduledLetters too.
+        if (currentText.Length + (addingLetterAnimation ? 1 : 0) + scheduledLetters.Count == capacity)
         {
             Debug.LogWarning("Glass AddLetter : bottle is already full");
             return false;
@@ -322,7 +321,7 @@ public class Glass : MonoBehaviour
             foreach (LiquidLayer layer in layers)
             {
                 layer.SetAlpha(1 - progress);
-                if (progress > CLEAR_ANIMATION_DURATION)
+                if (elapsed > CLEAR_ANIMATION_DURATION)
                 {
                     layer.SetLetter(string.Empty);
                 }

@@ -86,6 +86,7 @@ public class LevelItemMark : MonoBehaviour {
         }
         else
         {
+            StopAllCoroutines();
             star.gameObject.SetActive(false);
         }
     }

@@ -73,11 +73,13 @@ public class LevelsController : MonoBehaviour, Purchaser.PurchaserListener, Star
     }
 
     private void CheckBackKey () {
-        // Escape closes the purchase dialog first and leaves the screen only when no dialog is
-        // open.
+        // Escape closes the purchase dialog first, then the stars shop, and leaves the screen only
+        // when no dialog is open.
         if (Input.GetKeyDown (KeyCode.Escape)) {
                 if (purchaseDialog.IsShown ()) {
                     purchaseDialog.Close ();
+                } else if (starsShopDialog.IsShown ()) {
+                    starsShopDialog.Close ();
                 } else {
                     OnBackPressed ();
                 }

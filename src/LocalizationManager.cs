@@ -14,7 +14,7 @@ public class LocalizationManager : MonoBehaviour {
 	private bool isReady = false;
 	private string missingTextString = "Localized text not found";
 
-	private static string LOCALIZATION_DIR = "Localization\\";
+	private static string LOCALIZATION_DIR = "Localization/";
 
 	void Awake() {
 		Debug.Log ("LocalizationManager: Awake");

@@ -65,12 +65,14 @@ public class MenuController : MonoBehaviour, Purchaser.PurchaserListener, StarsS
     private void CheckBackKey () {
         if (Input.GetKeyDown (KeyCode.Escape)) {
 
-                // Escape closes settings first, then the shop, and quits only when neither is
-                // open.
+                // Escape closes settings first, then the shop, then the stars shop, and quits only
+                // when none is open.
                 if (settingsDialog.IsShown ()) {
                     settingsDialog.Close ();
                 } else if (purchaseDialog.IsShown ()) {
                     purchaseDialog.Close ();
+                } else if (starsShopDialog.IsShown ()) {
+                    starsShopDialog.Close ();
                 } else {
                     Debug.Log ("Menu: exiting");
                     Application.Quit ();

@@ -182,6 +182,10 @@ public class PacksController : MonoBehaviour, Purchaser.PurchaserListener, Stars
             {
                 purchaseDialog.Close();
             }
+            else if (starsShopDialog.IsShown())
+            {
+                starsShopDialog.Close();
+            }
             else
             {
                 OnBackClicked();

@@ -7,9 +7,9 @@ using System.Collections.Generic;
 /// </summary>
 public class PacksLoader {
 
-    private static string PACKS_FILE_NAME_EN = "Levels\\{0}\\packs";
-    private static string PACKS_TITLES_FILE_NAME_EN = "Levels\\{0}\\packsTitles";
-    private static string PACK_LEVELS_FILE_NAME_EN = "Levels\\{0}\\pack_";
+    private static string PACKS_FILE_NAME_EN = "Levels/{0}/packs";
+    private static string PACKS_TITLES_FILE_NAME_EN = "Levels/{0}/packsTitles";
+    private static string PACK_LEVELS_FILE_NAME_EN = "Levels/{0}/pack_";
 
     private static string EN_DIR = "en";
     private static string RU_DIR = "ru";
@@ -64,7 +64,7 @@ public class PacksLoader {
         }
 
         PackInfo result = null;
-        if (sPackIdToInfo.ContainsKey(id))
+        if (sPackIdToInfo != null && sPackIdToInfo.ContainsKey(id))
         {
             result = sPackIdToInfo[id];
         }
@@ -158,8 +158,7 @@ public class PacksLoader {
         TextAsset asset = Resources.Load(fileName, typeof(TextAsset)) as TextAsset;
         string txt = asset.text;
         LevelsListInfo levels = JsonUtility.FromJson<LevelsListInfo>(txt);
-        // An empty level list is not cached, so GetLevelsListForPack then throws a
-        // KeyNotFoundException.
+        // An empty level list is not cached, so GetLevelsListForPack then returns null.
         if (levels.levels == null || levels.levels.Count == 0)
         {
             Debug.LogError("Loader: can't parse levels json " + txt.Replace('\n',' ').Replace('\r',' '));
@@ -183,7 +182,7 @@ public class PacksLoader {
         {
             Load(packId);
         }
-        List<LevelInfo> list = sPackIdToLevelsList[packId];
+        List<LevelInfo> list = sPackIdToLevelsList.ContainsKey(packId) ? sPackIdToLevelsList[packId] : null;
         return list;
     }
 

@@ -29,6 +29,8 @@ public class PuzzleManager : MonoBehaviour {
         string[] lines = data.Split('\n');
         foreach (string line in lines)
         {
+            if (line.Trim().Length == 0)
+                continue;
             string[] keyPair = line.Split('=');
             string key = keyPair[0].Trim();
             string value = keyPair[1].Trim();

@@ -5,11 +5,6 @@ using Xunit;
 /// <summary>The unlock, stars shop, settings and rate dialogs.</summary>
 public class DialogTests : GameTest
 {
-    private static T Find<T>() where T : Component
-    {
-        return Engine.Roots().Select(root => root.GetComponentInChildren<T>()).First(found => found != null);
-    }
-
     [Fact]
     public void UnlockDialogUnlocksAPackForItsStars()
     {

@@ -29,6 +29,11 @@ public abstract class GameTest : IDisposable
         Console.SetError(error);
     }
 
+    protected static T Find<T>() where T : Component
+    {
+        return Engine.Roots().Select(root => root.GetComponentInChildren<T>()).First(found => found != null);
+    }
+
     protected string[] Screen()
     {
         return host.Show().Split('\n');

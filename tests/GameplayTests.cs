@@ -59,7 +59,18 @@ public class GameplayTests : GameTest
         Assert.Equal("word_incorrect", LastSound());
         Assert.Equal("count: 1", CountOf("s"));
         Assert.Equal("count: 1", CountOf("a"));
+        host.Wait(1);
         Assert.DoesNotContain("letter: a", Screen().TakeWhile(line => line != "[bottle]"));
+    }
+
+    [Fact]
+    public void AStarHiddenBeforeItShowsStaysHidden()
+    {
+        host.Start(null);
+        Pour("tea");
+        Find<LevelItemsPanel>().SetStar(0, false);
+        host.Wait(2);
+        Assert.DoesNotContain("markStar <star>", Screen());
     }
 
     [Fact]

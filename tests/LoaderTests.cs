@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -9,8 +11,19 @@ public class LoaderTests : GameTest
     [Fact]
     public void PuzzleManagerGeneratesAnswersFromTheLetterSet()
     {
+        // Read as a text file usually ends, with a newline after its last line
+        string file = Path.Combine(AppContext.BaseDirectory, "Resources", "puzzles_en_5.txt");
+        string text = File.ReadAllText(file);
         PuzzleManager puzzles = new GameObject("puzzles").AddComponent<PuzzleManager>();
-        puzzles.Load();
+        try
+        {
+            File.WriteAllText(file, text + "\n");
+            puzzles.Load();
+        }
+        finally
+        {
+            File.WriteAllText(file, text);
+        }
         for (int run = 0; run < 10; run++)
         {
             puzzles.Generate();
