@@ -184,11 +184,10 @@ public class GameController : MonoBehaviour, Purchaser.PurchaserListener
 
     public void OnLetterPressed (BottleLetter bottle, string letter, Color color) {
         Glass glass = glasses [current];
-        // The bottle gives a letter only while the glass has room for it
-        if (IsInputDisabled () || solved [current] || glass.GetHintedLetters () + typed [current].Count >= glass.capacity) {
+        // The bottle gives a letter only when the glass takes it
+        if (IsInputDisabled () || solved [current] || !glass.AddLetter (letter, color, false)) {
             return;
         }
-        glass.AddLetter (letter, color, false);
         bottle.SetCount (bottle.GetCount () - 1);
         typed [current].Add (bottle);
         MusicPlayer.Instance.PlayLetterAdded ();
