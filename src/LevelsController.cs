@@ -121,7 +121,7 @@ public class LevelsController : MonoBehaviour, Purchaser.PurchaserListener, Star
 
             int levelId = i + 1;
 
-            GameObject go = Instantiate (levelRowPrefab, new Vector3 (0, 0, 0), Quaternion.identity) as GameObject;
+            GameObject go = Instantiate (levelRowPrefab, new Vector3 (0, 0, 0), Quaternion.identity);
             RectTransform rt = go.GetComponent<RectTransform> ();
             // Assigning parent keeps the world transform, so the local position and scale are
             // reset next.

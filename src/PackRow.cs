@@ -165,7 +165,7 @@ public class PackRow : MonoBehaviour {
     // Plays unlock effect for button
     public void PlayUnlockEffect () {
 
-        GameObject go = Instantiate (particlesPrefab, new Vector3 (0, 0, 0), Quaternion.identity) as GameObject;
+        GameObject go = Instantiate (particlesPrefab, new Vector3 (0, 0, 0), Quaternion.identity);
         RectTransform rt = go.GetComponent<RectTransform> ();
         // The effect is parented to the button, so it draws in the button's hierarchy and at its
         // position.

@@ -79,7 +79,7 @@ public class PurchaseDialog : MonoBehaviour
     {
         if (this.group == null)
         {
-            this.group = base.GetComponent<CanvasGroup>();
+            this.group = GetComponent<CanvasGroup>();
         }
         return this.group;
     }
@@ -113,7 +113,7 @@ public class PurchaseDialog : MonoBehaviour
 
     public bool IsShown()
     {
-        return base.gameObject.activeSelf;
+        return gameObject.activeSelf;
     }
 
     public void Close()
@@ -123,7 +123,7 @@ public class PurchaseDialog : MonoBehaviour
         {
             return;
         }
-        if (!base.gameObject.activeSelf)
+        if (!gameObject.activeSelf)
         {
             return;
         }
@@ -169,7 +169,7 @@ public class PurchaseDialog : MonoBehaviour
         {
             return;
         }
-        if (base.gameObject.activeSelf)
+        if (gameObject.activeSelf)
         {
             return;
         }
