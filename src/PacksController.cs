@@ -458,13 +458,13 @@ public class PacksController : MonoBehaviour, Purchaser.PurchaserListener, Stars
         // in pixels
         float levelPointPosition = 293 + packsPanelsPadding;
         // internally indices starts from 0
-        index -= 2;
+        index -= FIRST_PACK_ITEMS_COUNT;
         // Example with padding 20, index 7 (row 5 after the header): rows 6*113 = 678, headers
         // 2*87 = 174, footers 1*87 = 87, position 313+939 = 1252.
-        float advertisementHeight = (index + 1) * 113f;
-        float header = (index / 5 + 1) * (67f + packsPanelsPadding);
-        float footer = (index / 5) * (67f + packsPanelsPadding);
-        levelPointPosition += advertisementHeight + header + footer;
+        float rowsHeight = (index + 1) * 113f;
+        float header = (index / PACK_ITEMS_COUNT + 1) * (67f + packsPanelsPadding);
+        float footer = (index / PACK_ITEMS_COUNT) * (67f + packsPanelsPadding);
+        levelPointPosition += rowsHeight + header + footer;
         Debug.Log ("ScrollToTheLastAvailableLevel: pack row position = " + levelPointPosition);
         float listHeight;
         RectTransform listRect = canvas.GetComponent<RectTransform> ();
