@@ -128,10 +128,10 @@ public class Glass : MonoBehaviour
         float start = Time.time;
         float elapsed = 0;
 
-        RectTransform rop = layer.GetComponent<RectTransform>();
+        RectTransform layerRect = layer.GetComponent<RectTransform>();
         Vector2 size = new Vector2();
-        size.x = rop.sizeDelta.x;
-        Vector3 pos = new Vector3(rop.localPosition.x, 0, 0);
+        size.x = layerRect.sizeDelta.x;
+        Vector3 pos = new Vector3(layerRect.localPosition.x, 0, 0);
 
         // Earlier layers' heights are captured once, so each frame sets an absolute offset instead
         // of adding to it and drifting.
@@ -142,8 +142,8 @@ public class Glass : MonoBehaviour
             for (int i = 0; i < newLayerIndex; i++)
             {
                 LiquidLayer layerBefore = layers[i];
-                RectTransform ropb = layerBefore.GetComponent<RectTransform>();
-                startPositions[i] = ropb.localPosition.y;
+                RectTransform layerBeforeRect = layerBefore.GetComponent<RectTransform>();
+                startPositions[i] = layerBeforeRect.localPosition.y;
             }
         }
 
@@ -159,7 +159,7 @@ public class Glass : MonoBehaviour
                 height = destHeight;
 
             size.y = height;
-            rop.sizeDelta = size;
+            layerRect.sizeDelta = size;
 
             //hide letter while it is too small
             if (!layer.letter.gameObject.activeSelf)
@@ -174,8 +174,8 @@ public class Glass : MonoBehaviour
             {
                 LiquidLayer layerBefore = layers[i];
                 pos.y = startPositions[i] + height;
-                RectTransform ropb = layerBefore.GetComponent<RectTransform>();
-                ropb.localPosition = pos;
+                RectTransform layerBeforeRect = layerBefore.GetComponent<RectTransform>();
+                layerBeforeRect.localPosition = pos;
             }
 
             Debug.Log("Glass: WaitForEndOfFrame");
@@ -232,10 +232,10 @@ public class Glass : MonoBehaviour
             layer.SetColor(color);
 
 
-            RectTransform rop = layer.GetComponent<RectTransform>();
+            RectTransform layerRect = layer.GetComponent<RectTransform>();
             Vector2 size = new Vector2();
-            size.x = rop.sizeDelta.x;
-            Vector3 pos = new Vector3(rop.localPosition.x, 0, 0);
+            size.x = layerRect.sizeDelta.x;
+            Vector3 pos = new Vector3(layerRect.localPosition.x, 0, 0);
 
             float[] startPositions = null;
             if (newLayerIndex > 0)
@@ -244,13 +244,13 @@ public class Glass : MonoBehaviour
                 for (int i = 0; i < newLayerIndex; i++)
                 {
                     LiquidLayer layerBefore = layers[i];
-                    RectTransform ropb = layerBefore.GetComponent<RectTransform>();
-                    startPositions[i] = ropb.localPosition.y;
+                    RectTransform layerBeforeRect = layerBefore.GetComponent<RectTransform>();
+                    startPositions[i] = layerBeforeRect.localPosition.y;
                 }
             }
 
             size.y = destHeight;
-            rop.sizeDelta = size;
+            layerRect.sizeDelta = size;
 
             layer.letter.gameObject.SetActive(true);
 
@@ -258,8 +258,8 @@ public class Glass : MonoBehaviour
             {
                 LiquidLayer layerBefore = layers[i];
                 pos.y = startPositions[i] + destHeight;
-                RectTransform ropb = layerBefore.GetComponent<RectTransform>();
-                ropb.localPosition = pos;
+                RectTransform layerBeforeRect = layerBefore.GetComponent<RectTransform>();
+                layerBeforeRect.localPosition = pos;
             }
 
             currentText += c;
@@ -299,9 +299,9 @@ public class Glass : MonoBehaviour
             LiquidLayer layer = layers[i];
             layer.SetLetter(String.Empty);
             layer.letter.gameObject.SetActive(false);
-            RectTransform rop = layer.GetComponent<RectTransform>();
-            rop.sizeDelta = new Vector2(rop.sizeDelta.x, 0);
-            rop.localPosition = new Vector3(0, 0, 0);
+            RectTransform layerRect = layer.GetComponent<RectTransform>();
+            layerRect.sizeDelta = new Vector2(layerRect.sizeDelta.x, 0);
+            layerRect.localPosition = new Vector3(0, 0, 0);
         }
     }
 

@@ -29,24 +29,24 @@ public class LevelItemsPanel : MonoBehaviour {
     /// </summary>
     public void SetItemsVisible(int[] itemsCapacity)
     {
-        GridLayoutGroup ll = GetComponent<GridLayoutGroup>();
+        GridLayoutGroup grid = GetComponent<GridLayoutGroup>();
         if (itemsCapacity.Length <=3 )
         {
-            ll.spacing = new Vector2(20, 0);
+            grid.spacing = new Vector2(20, 0);
         }
         else if (itemsCapacity.Length <= 6)
         {
-            ll.spacing = new Vector2(10, 0);
+            grid.spacing = new Vector2(10, 0);
         }
         else if(itemsCapacity.Length <= 8)
         {
-            ll.spacing = new Vector2(0, 0);
-            ll.cellSize = new Vector2(60, 75);
+            grid.spacing = new Vector2(0, 0);
+            grid.cellSize = new Vector2(60, 75);
         }
         else
         {
-            ll.spacing = new Vector2(0, 0);
-            ll.cellSize = new Vector2(50, 75);
+            grid.spacing = new Vector2(0, 0);
+            grid.cellSize = new Vector2(50, 75);
         }
 
         // Destroy only takes effect at frame end, so children are also detached to keep old

@@ -129,20 +129,20 @@ public class LevelsController : MonoBehaviour, Purchaser.PurchaserListener, Star
             rt.localPosition = new Vector3 (0, 0, 0);
             rt.localScale = new Vector3 (1, 1, 1);
 
-            LevelRow lq = go.GetComponent<LevelRow> ();
+            LevelRow levelRow = go.GetComponent<LevelRow> ();
             // Level ids are 1-based: the list index plus 1.
-            lq.SetLevelId (levelId);
+            levelRow.SetLevelId (levelId);
             // Each word in the level counts as one possible star.
-            lq.SetTotalStars (levelsList [i].words.Count);
+            levelRow.SetTotalStars (levelsList [i].words.Count);
 
-            lq.levelName.text = levelNamePrefix + levelId;
+            levelRow.levelName.text = levelNamePrefix + levelId;
 
-            rows.Add (lq);
+            rows.Add (levelRow);
 
             // Setting level click listener
-            lq.playButton.onClick.RemoveAllListeners ();
+            levelRow.playButton.onClick.RemoveAllListeners ();
             // levelId is declared inside the loop, so each lambda captures its own value.
-            lq.playButton.onClick.AddListener (() => OnPlayLevelClicked (levelId));
+            levelRow.playButton.onClick.AddListener (() => OnPlayLevelClicked (levelId));
         }
 
         // Fitting the container to the length of rows

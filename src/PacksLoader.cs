@@ -106,15 +106,15 @@ public class PacksLoader {
         TextAsset asset = Resources.Load(string.Format(PACKS_FILE_NAME_EN, 
             GetDirName()), typeof(TextAsset)) as TextAsset;
         string txt = asset.text;
-        PackInfoList bs = JsonUtility.FromJson<PackInfoList>(txt);
+        PackInfoList packsList = JsonUtility.FromJson<PackInfoList>(txt);
         // Parse failure returns early, leaving titles and the id map null, so each getter retries
         // the load on next call.
-        if (bs == null || bs.packs == null || bs.packs.Count == 0)
+        if (packsList == null || packsList.packs == null || packsList.packs.Count == 0)
         {
             Debug.LogError("Loader: can't parse packs json " + txt.Replace('\n',' ').Replace('\r',' '));
             return;
         }
-        sPacks = bs.packs;
+        sPacks = packsList.packs;
         Debug.Log("Loader: packs count = " + sPacks.Count);
 
         PackInfo prev = null;

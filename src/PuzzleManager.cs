@@ -24,8 +24,8 @@ public class PuzzleManager : MonoBehaviour {
     {
         this.puzzles = new Dictionary<string, List<string>>();
 
-        TextAsset bindata = Resources.Load(PUZZLES_FILE_NAME, typeof(TextAsset)) as TextAsset;
-        string data = bindata.text;
+        TextAsset asset = Resources.Load(PUZZLES_FILE_NAME, typeof(TextAsset)) as TextAsset;
+        string data = asset.text;
         string[] lines = data.Split('\n');
         foreach (string line in lines)
         {
