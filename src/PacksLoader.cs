@@ -182,8 +182,7 @@ public class PacksLoader {
         {
             Load(packId);
         }
-        List<LevelInfo> list = sPackIdToLevelsList.ContainsKey(packId) ? sPackIdToLevelsList[packId] : null;
-        return list;
+        return sPackIdToLevelsList.ContainsKey(packId) ? sPackIdToLevelsList[packId] : null;
     }
 
     /// <summary>

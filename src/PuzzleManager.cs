@@ -142,8 +142,7 @@ public class PuzzleManager : MonoBehaviour {
             {
                 if (dict.ContainsKey(c))
                 {
-                    int currentCount = dict[c];
-                    dict[c] = currentCount + 1;
+                    dict[c]++;
                 }
                 else
                 {
